@@ -123,7 +123,7 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 
 	/// <summary>
 	/// Gives every emotion one of the recorded base slots, then adds a random offset. With
-	/// originalLocation each button returns to its own slot.
+	/// originalLocation each button returns to its own slot, with no offset.
 	/// </summary>
 	public void ShuffleButtonPositions(bool originalLocation=false) {
 		Dictionary<Emotion, int> shuffledButtonIndices = new Dictionary<Emotion, int>();
@@ -157,7 +157,7 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 			var scaledShiftVector = angle * Vector3.right;
 			Vector3 shiftVector = Matrix4x4.Scale(bounds / 2) * scaledShiftVector;
 
-			emotionButtons[emotion].gameObject.transform.localPosition = basePosition + shiftVector;
+			emotionButtons[emotion].gameObject.transform.localPosition = originalLocation ? basePosition : basePosition + shiftVector;
 		}
 	}
 
@@ -167,8 +167,8 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 
 	private IEnumerator GameSequence() {
 		IList sequenceList = LitJson.JsonMapper.ToObject(sequencesJson.text);
-		// Picks one sequence uniformly; Random.value can be 1, which would index one past the end.
-		int seqNum = (int) (Random.value * sequenceList.Count);
+		// Picks one sequence uniformly.
+		int seqNum = Random.Range(0, sequenceList.Count);
 		IList sequence = (LitJson.JsonData) sequenceList[seqNum];
 
 		int[] imageIds = new int[sequence.Count];
