@@ -58,12 +58,12 @@ public static class Scenes {
 		summary.savingIndicator = Add("Saving", "Saving your results...", null, false);
 		summary.thankYouScreen = Add("ThankYouScreen", null, null, false);
 		animations.thankYouScreen = summary.thankYouScreen.AddComponent<CanvasGroup>();
-		summary.scoreObjects = Add("Results", null, null, false);
+		summary.scoreObjects = Add("Score", "", null, false);
+		summary.scoreText = Text(summary.scoreObjects);
 		animations.results = summary.scoreObjects.AddComponent<CanvasGroup>();
 		// Short enough that the survey dialog has faded in, and takes clicks, within the host's first second.
 		animations.fadeTime = 0.25f;
 		summary.surveyDialogFadeTime = 0.5f;
-		summary.scoreText = Text(Add("Score", ""));
 		summary.resultsSavedText = Add("ResultsSaved", "Your results have been saved.", null, false);
 		summary.thankYouForPlayingText = Add("ThankYouForPlaying", "Thank you for playing!", null, false);
 		summary.continueButton = Add("Continue", "Continue", summary.ContinueButton, false);

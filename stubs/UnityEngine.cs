@@ -87,7 +87,6 @@ namespace UnityEngine {
 	}
 	public static class Time { public static float time { get; internal set; } }
 	public static class Debug {
-		public static void Log(object message) => Console.WriteLine(message);
 		public static void LogErrorFormat(string format, params object[] args) => Console.WriteLine("ERROR: " + format, args);
 		public static void LogException(Exception e) => Console.WriteLine("EXCEPTION: " + e.GetType().Name + ": " + e.Message);
 	}
