@@ -162,6 +162,7 @@ public class GameTests : IDisposable {
 	public void FullScreenTurnsOnAndEscapeLogsToBothSessions() {
 		Play("Fullscreen");
 		Assert.True(Screen.fullScreen);
+		Program.RunUntil(() => SCAPI.personalityInstance.gameStarted, 60);
 		SCAPI.aptitudeInstance.CreateSession("hello", "aptitude", "");
 		Play("Escape");
 		Assert.Equal(new[] { "exit_fullscreen " }, Events(SCAPI.personalityInstance.SerializeSession(), "exit_fullscreen"));

@@ -80,8 +80,8 @@ namespace GameMetricsApi {
 				response.status = (int) reply.StatusCode;
 				response.ok = reply.IsSuccessStatusCode;
 				response.serverResponse = JsonMapper.ToObject(await reply.Content.ReadAsStringAsync());
-			} catch (Exception exception) when (exception is HttpRequestException || exception is JsonException) {
-				// Unreached, status stays 0; a reply that is no JSON leaves serverResponse null.
+			} catch (Exception) {
+				// Unreached or timed out, status stays 0; a reply that is no JSON leaves serverResponse null.
 			}
 			response.isFinished = true;
 		}
