@@ -136,7 +136,6 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 			List<Emotion> shuffledEmotions = new List<Emotion>((Emotion[]) System.Enum.GetValues(typeof(Emotion)));
 			RandomUtils.ShuffleList(shuffledEmotions);
 
-			shuffledButtonIndices = new Dictionary<Emotion, int>();
 			for (int i = 0; i < emotionButtons.Count; i++) {
 				shuffledButtonIndices[shuffledEmotions[i]] = i;
 			}
@@ -257,7 +256,7 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 			// Shrinks the buttons to zero before moving them, so the jump to new spots is hidden,
 			// then grows them back.
 			foreach (var percent in LerpUtils.LerpOverTime(buttonScaleSpeed)) {
-				var scale = 1f * (1f - percent);
+				var scale = 1f - percent;
 				foreach (var button in emotionButtons.values) {
 					button.gameObject.transform.localScale = new Vector2(scale, scale);
 				}
@@ -269,7 +268,7 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 			yield return new WaitForSeconds(betweenTrialsWait);
 
 			foreach (var percent in LerpUtils.LerpOverTime(buttonScaleSpeed)) {
-				var scale = 1f * percent;
+				var scale = percent;
 				foreach (var button in emotionButtons.values) {
 					button.gameObject.transform.localScale = new Vector2(scale, scale);
 				}

@@ -114,8 +114,6 @@ public class GameSummaryController : MonoBehaviour {
 	/// deletes local data and shows the thank-you and results screens.
 	/// </summary>
 	private IEnumerator Sequence() {
-		bool success = true;
-
 		yield return new WaitForSeconds(0.2f);
 
 		savingIndicator.SetActive(true);
@@ -138,7 +136,7 @@ public class GameSummaryController : MonoBehaviour {
 			yield return StartCoroutine(sessionUploader.UploadSession());
 			// Each loop waits for the player to dismiss the message, then retries from saved
 			// sessions; there is no limit, so the scene cannot move on until upload succeeds.
-			while (sessionUploader.uploadSuccessful != success)
+			while (!sessionUploader.uploadSuccessful)
 			{
 				string message = null;
 				switch (sessionUploader.uploadResult)
