@@ -153,8 +153,8 @@ public class FocusGroupLevelController : PersonalityGameLevel {
 			var index = shuffledButtonIndices[emotion];
 			var basePosition = emotionButtonBasePositions[index];
 			var angle = Quaternion.AngleAxis(Random.Range(0, 360), Vector3.forward);
-			var scaledShiftVector = angle * Vector3.right;
-			Vector3 shiftVector = Matrix4x4.Scale(bounds / 2) * scaledShiftVector;
+			var shiftDirection = angle * Vector3.right;
+			Vector3 shiftVector = Matrix4x4.Scale(bounds / 2) * shiftDirection;
 
 			emotionButtons[emotion].gameObject.transform.localPosition = originalLocation ? basePosition : basePosition + shiftVector;
 		}
